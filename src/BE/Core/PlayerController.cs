@@ -66,9 +66,10 @@ namespace BE.Core
 			bool gravityAlreadyChanged = _rigidbody.gravityScale == _fallGravityScale;
 			// Falling uses the heaviest gravity, and the early return stops the jump-button branch
 			// from overriding it.
-			if (_rigidbody.velocity.y < 0 && !gravityAlreadyChanged)
+			if (_rigidbody.velocity.y < 0)
 			{
-				_rigidbody.gravityScale = _fallGravityScale;
+				if (!gravityAlreadyChanged)
+					_rigidbody.gravityScale = _fallGravityScale;
 				return;
 			}
 
