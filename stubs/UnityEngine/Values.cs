@@ -54,7 +54,7 @@ namespace UnityEngine
 
         public static Color red => new() { r = 1, a = 1 };
 
-        public override string ToString() => $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
+        public override string ToString() => FormattableString.Invariant($"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})");
     }
 
     /// <summary>Nothing is drawn: each box is printed.</summary>
@@ -63,7 +63,7 @@ namespace UnityEngine
         public static Color color;
 
         public static void DrawWireCube(Vector3 center, Vector3 size) =>
-            Console.WriteLine($"gizmo wire cube {color} center=({center.x:F2},{center.y:F2}) size=({size.x:F2},{size.y:F2})");
+            Console.WriteLine(FormattableString.Invariant($"gizmo wire cube {color} center=({center.x:F2},{center.y:F2}) size=({size.x:F2},{size.y:F2})"));
     }
 
     [AttributeUsage(AttributeTargets.Field)]
