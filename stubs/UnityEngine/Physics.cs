@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Impulse }
 
-    public enum RigidbodyConstraints2D { None = 0, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { FreezeAll = 7 }
 
     public struct LayerMask
     {
@@ -32,11 +32,10 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
         public RigidbodyConstraints2D constraints;
 
-        public void AddForce(Vector2 force, ForceMode2D mode) =>
-            velocity = new Vector2(velocity.x + force.x / mass, velocity.y + force.y / mass);
+        /// <summary>An impulse on a body of mass 1: the force adds to the velocity.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity = new Vector2(velocity.x + force.x, velocity.y + force.y);
     }
 
     public static class Physics2D
