@@ -6,8 +6,8 @@ public class OnCollidePlaySound : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        // The null check skips playback when the object has no AudioSource.
-        _audioSource?.Play();
+        // The engine's null check skips playback when the object has no AudioSource or it was destroyed.
+        if (_audioSource != null) _audioSource.Play();
     }
 
 	private void Start()
