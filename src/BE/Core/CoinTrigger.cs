@@ -28,7 +28,7 @@ namespace BE.Core
                 }
             }
 
-            _audioSource?.Play();
+            if (_audioSource != null) _audioSource.Play();
             _onWin?.Invoke();
         }
     }
