@@ -53,7 +53,7 @@ public class StaminaController : MonoBehaviour
         {
             // Regeneration also runs while holding the coin at zero stamina, since that case falls
             // into this branch.
-            if (_stamina <= 1f)
+            if (_stamina <= MAX_STAMINA)
             {
                 _stamina = Mathf.Min(_stamina + RegenSpeed, MAX_STAMINA);
             }
